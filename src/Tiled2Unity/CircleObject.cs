@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace Tiled2Unity
+{
+    /// <summary>
+    /// The shape kind is carried by the type alone.
+    /// </summary>
+    public class CircleObject : TmxObject
+    {
+        // Circle objects don't need to hold anything special
+
+    }
+}

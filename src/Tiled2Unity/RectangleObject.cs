@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Tiled2Unity
+{
+    /// <summary>
+    /// The shape kind is carried by the type alone.
+    /// </summary>
+    public class RectangleObject : TmxObject
+    {
+        // Rectangle objects don't need to hold anything special
+    }
+}

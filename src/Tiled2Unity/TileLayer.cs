@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Tiled2Unity
+{
+    /// <summary>
+    /// The layer kind is carried by the type alone.
+    /// </summary>
+    public class TileLayer : Layer
+    {
+        // Tile Layers don't need to hold anything special
+    }
+}
