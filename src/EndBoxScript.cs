@@ -22,6 +22,7 @@ public class EndBoxScript : MonoBehaviour
             }
         }
         
+        AudioManager.instance.PlayEndLevel();
         LevelLoader.instance.LoadLevel(currScene + 1);
     }
 

@@ -21,9 +21,8 @@ public class MainMenuBehaviour : MonoBehaviour
         // Resets a pause left over from a level, since the menu may load with timeScale at 0.
         Time.timeScale = 1;
 
-        // The ButtonSelector fields start null, so this block never runs and ConfirmQuit finds
-        // them unassigned.
-        if (mainMenuBS != null && confirmQuitBS != null)
+        // The panels' ButtonSelectors are fetched once the panels are assigned.
+        if (mainMenu != null && confirmQuit != null)
         {
             mainMenuBS = mainMenu.GetComponent<ButtonSelector>();
             confirmQuitBS = confirmQuit.GetComponent<ButtonSelector>();
@@ -59,6 +58,8 @@ public class MainMenuBehaviour : MonoBehaviour
     {
         mainMenu.SetActive(true);
         confirmQuit.SetActive(false);
+        mainMenuBS.enabled = true;
+        confirmQuitBS.enabled = false;
     }
 
     /// <summary>
