@@ -5,8 +5,8 @@ using UnityEngine;
 /// </summary>
 public enum MoveDirection { TOP, RGT, BOT, LFT }; // 0 : top, 1 : right, 2 : bot, 3 : left
 /// <summary>
-/// FORWARD is 0, so an unset field of this type holds FORWARD.
+/// FWD is 0, so an unset field of this type holds FWD.
 /// </summary>
-public enum TimeMechanic { FORWARD, BACKWARD };
+public enum TimeMechanic { FWD, BWD };
 
 public enum Owner {NONE, PLAYER, CRATE, COUNT}; // 0 : none, 1 : player, 2 : crate, 3 : counter

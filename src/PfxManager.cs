@@ -14,6 +14,9 @@ public class PfxManager : MonoBehaviour {
 
     public static PfxManager instance;
 
+    // Named effects, valued as their indexes in pfxGoList.
+    public enum Pfx { TIMESPAWN = 0, TIMEMOVE = 2, BACKFIXMOVE = 3 }
+
     void Awake()
     {
         psList = new List<ParticleSystem>();
@@ -36,6 +39,11 @@ public class PfxManager : MonoBehaviour {
         }
 
         DontDestroyOnLoad(gameObject);
+    }
+
+    public void PlayPfx(Pfx pfx, Vector3 spawnPos, bool looping = false, float duration = 1, Transform parent = null)
+    {
+        PlayPfx((int)pfx, spawnPos, looping, duration, parent);
     }
 
     public void PlayPfx(int pfxIndex, Vector3 spawnPos, bool looping = false, float duration = 1, Transform parent = null)
