@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -71,7 +70,6 @@ namespace UnityEngine
 
         public string tag = "Untagged";
         public Transform transform { get; }
-        public GameObject gameObject { get { return this; } }
 
         public GameObject(string name = "GameObject")
         {

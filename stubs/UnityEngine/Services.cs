@@ -12,7 +12,7 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
     }
 
-    public enum KeyCode { None, Return, Space, X, DownArrow }
+    public enum KeyCode { Return, Space, X, DownArrow }
 
     /// <summary>The host presses axes, buttons and keys for the coming frame only.</summary>
     public static class Input
