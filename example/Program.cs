@@ -102,8 +102,8 @@ public class Host
         Scene scene = SceneManager.GetActiveScene();
         sb.Append("== ").Append(scene.name).Append(LevelLoader.instance && LevelLoader.instance.fading ? " (fading)" : "").AppendLine(" ==");
         GameLogic logic = GameObject.FindObjectsOfType<GameLogic>().FirstOrDefault();
-        if (logic && levels.TryGetValue(scene.name, out Level level)) DrawLevel(sb, logic, level);
         GameObject[] all = GameObject.FindObjectsOfType<GameObject>();
+        if (logic && levels.TryGetValue(scene.name, out Level level)) DrawLevel(sb, logic, level, all);
         foreach (GameObject go in all)
         {
             Text text = go.GetComponent<Text>();
@@ -121,11 +121,11 @@ public class Host
         return sb.ToString();
     }
 
-    static void DrawLevel(StringBuilder sb, GameLogic logic, Level level)
+    static void DrawLevel(StringBuilder sb, GameLogic logic, Level level, GameObject[] all)
     {
         char[][] grid = level.Rows.Select(r => new string('.', r.Length).ToCharArray()).ToArray();
         List<GameObject> crates = new List<GameObject>();
-        foreach (GameObject go in GameObject.FindObjectsOfType<GameObject>().OrderBy(Rank))
+        foreach (GameObject go in all.OrderBy(Rank))
         {
             char c = Symbol(go);
             int col = (int)Math.Round(go.transform.position.x), row = (int)Math.Round(-go.transform.position.y);
