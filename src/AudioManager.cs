@@ -160,11 +160,15 @@ public class AudioManager : MonoBehaviour
         CFXSource.PlayOneShot(boxIntoHole, 0.75f);
     }
 
+    // Game time of the last push sound; the crates of one step all move in the same frame.
+    float pushSoundTime = -1f;
+
     public void PlayPushBox()
     {
         // A chain of crates pushed in one step plays a single push sound instead of one per crate.
-        if (!CFXSource.isPlaying)
+        if (pushSoundTime != Time.time)
         {
+            pushSoundTime = Time.time;
             CFXSource.PlayOneShot(moveBox, 0.5f);
         }
     }

@@ -16,7 +16,7 @@ public class DoorScript : MonoBehaviour
 
     /// <summary>
     /// isBlocked is only true while the player was the last object to enter. Any other object
-    /// entering clears it.
+    /// entering, or the player leaving, clears it.
     /// </summary>
     void OnTriggerEnter2D(Collider2D collision)
     {
@@ -35,6 +35,10 @@ public class DoorScript : MonoBehaviour
         if (collision.gameObject.tag == "Player" && isClosed && !isBlocked)
         {
             Close();
+        }
+        if (collision.gameObject.tag == "Player")
+        {
+            isBlocked = false;
         }
     }
 

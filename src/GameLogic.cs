@@ -259,6 +259,9 @@ public class GameLogic : MonoBehaviour
         Vector3 nextPos = t == TimeMechanic.FWD ? obj.CheckTimeFront() : obj.CheckTimeBack();
         //get the current position of the object for clash check
         Vector3 occupyingPos = obj.gameObject.transform.position;
+        // Taken out of the unchecked list before recursing, so an object whose next position is this
+        // one's tile does not recurse back into it.
+        uncheckedObj.Remove(obj);
         //get the object in the unchecked list that the object is going to clash with
         BaseTimeScript clashObj = FindObjInPos(nextPos, ref uncheckedObj);
 

@@ -142,8 +142,8 @@ public class PlayerMove : BaseTimeScript
             //checks if they pressed LFT key
             move[(int)MoveDirection.LFT].t = absX > absY && moveHorizontal < 0 ? true : false;
 
-            //Check player's movement based on the input.
-            CheckPlayerMovement(moveHorizontal > 0 || moveVertical > 0 ? TimeMechanic.FWD : TimeMechanic.BWD);
+            //Check player's movement based on the input; time runs forward when the chosen move is up or right.
+            CheckPlayerMovement(move[(int)MoveDirection.TOP].t || move[(int)MoveDirection.RGT].t ? TimeMechanic.FWD : TimeMechanic.BWD);
         }
 
         //Run from grandparent scrip (base move)

@@ -141,6 +141,14 @@ public class JobTests
         run.Do("d");
         Assert.Equal((3, 2), Run.At(crate.gameObject));
         Assert.Equal(1, crate.currTime);
+
+        // Mostly left with a slight upward tilt moves left, so time runs back.
+        Input.SetAxis("Horizontal", -1f);
+        Input.SetAxis("Vertical", 0.2f);
+        run.Frame();
+        run.Do("wait 0.5");
+        Assert.Equal(((1, 1), (2, 2)), (Run.At("Player"), Run.At(crate.gameObject)));
+        Assert.Equal(0, crate.currTime);
     }
 
     [Fact]

@@ -20,6 +20,13 @@ public class RuleTests
         Assert.Equal(((3, 1), (4, 1)), (Run.At(a.gameObject), Run.At(b.gameObject)));
         Assert.Equal((1, 0), (a.currTime, b.currTime));
 
+        // Two crates stepping onto each other's tiles trade places.
+        run = Run.Level("#######\n#.CC..#\n#P....#\n#######");
+        (a, b) = (Run.Crates[0], Run.Crates[1]);
+        (a.history, b.history) = (H(RGT), H(LFT));
+        run.Do("d");
+        Assert.Equal(((3, 1), (2, 1)), (Run.At(a.gameObject), Run.At(b.gameObject)));
+
         // B waits on A, which steps first and frees the tile, or which is stopped by the player's target.
         foreach (MoveDirection aMove in new[] { RGT, BOT })
         {
